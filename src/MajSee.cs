@@ -1,6 +1,4 @@
 using Limilabs.Client.IMAP;
-using Limilabs.Client.POP3;
-using Limilabs.Client.SMTP;
 using Limilabs.Mail;
 using Limilabs.Mail.MIME;
 using System;
