@@ -106,7 +106,7 @@ namespace ValdeZo
             }
         }
 
-        private static string EncryptString(string clearText)
+        public static string EncryptString(string clearText)
         {
             try
             {
