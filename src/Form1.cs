@@ -267,6 +267,7 @@ namespace ValdeZo
         internal void Actualise()
         {
             if (Memo.AFFICHELEDOSSIER == "") { Info(Langues.m22); return; }
+            Info("");
             string requete = Memo.AFFICHELECOMPTE + "^" + Memo.AFFICHELEDOSSIER + "^" + Memo.AFFICHELEUUIDDOSSIER;
             Thread enr = new Thread(() => { new EnrMails().ENREMAIL = requete; });
             enr.IsBackground = true;
@@ -281,6 +282,7 @@ namespace ValdeZo
         internal void Telecharge()
         {
             if (Memo.AFFICHELEDOSSIER == "") { Info(Langues.m22); return; }
+            Info("");
             new EnrFich().EF = Dossier() + "^" + Memo.AIMAP + "^" + Memo.ASSL + "^" + Memo.APORT + "^" + Memo.AFFICHELECOMPTE + "^" + Memo.APASS + "^" + Memo.AFFICHELEDOSSIER + "^" + listMails.Items.Count;
         }
 
@@ -297,6 +299,7 @@ namespace ValdeZo
             string[] champs = (string[])item.Tag;
             string fichier = Dossier() + champs[0];
             if (!File.Exists(fichier + ".eml")) { Info(Langues.m21); return; }
+            Info("");
             IMail mail = new MailBuilder().CreateFromEml(Signature.DecryptString(File.ReadAllText(fichier + ".eml")));
             string[] pj = Signature.DecryptString(File.ReadAllText(fichier + ".emla")).Split('^');
             textLecture.Text = mail.Text + "\r\n\r\n" + Langues.m14 + " " + string.Join(", ", pj.Skip(1).Where(p => p != ""));
@@ -325,6 +328,7 @@ namespace ValdeZo
             string liste = Selection();
             if (liste == "") return;
             if (comboDest.SelectedItem == null) { Info(Langues.m22); return; }
+            Info("");
             new CopyFiles().COPIER = Memo.AFFICHELECOMPTE + "^" + Memo.APORT + "^" + Memo.ASSL + "^" + Memo.AIMAP + "^" + Memo.APASS + "^" + Memo.AFFICHELEDOSSIER + "^" + Memo.AFFICHELEUUIDDOSSIER + "^" + comboDest.Text + "^" + UUID(comboDest.Text) + "^" + liste;
         }
 
@@ -337,6 +341,7 @@ namespace ValdeZo
         {
             string liste = Selection();
             if (liste == "") return;
+            Info("");
             new SupprimMails().EFFACE = Memo.AFFICHELECOMPTE + "^" + Memo.APORT + "^" + Memo.ASSL + "^" + Memo.AIMAP + "^" + Memo.APASS + "^" + Memo.AFFICHELEDOSSIER + "^" + Memo.AFFICHELEUUIDDOSSIER + "^" + liste;
         }
 

@@ -71,6 +71,7 @@ namespace ValdeZo.Tests
             Assert.Equal("0^", Lit(Aide.Dossier("INBOX") + "1.emla"));
 
             f.Ouvre(Ligne(f, "2"));
+            Assert.Equal("", f.labelInfo.Text);
             Assert.Contains("The report is attached.", f.textLecture.Text);
             Assert.Contains("report.txt", f.textLecture.Text);
             Aide.Attend(() => Ligne(f, "2").SubItems[4].Text == "S");
@@ -87,6 +88,7 @@ namespace ValdeZo.Tests
             Ligne(f, "1").Selected = true;
             f.comboDest.SelectedItem = "Archive";
             f.Deplace();
+            Assert.Equal("", f.labelInfo.Text);
             Aide.Attend(() => f.listMails.Items.Count == 2 && File.Exists(Aide.Dossier("Archive") + "M.dat"));
             Assert.Contains("Lunch on Friday", Aide.Doveadm("fetch -u " + Aide.Compte + " hdr.subject mailbox Archive all"));
             Assert.DoesNotContain("Lunch on Friday", Aide.Doveadm("fetch -u " + Aide.Compte + " hdr.subject mailbox INBOX all"));
@@ -101,6 +103,7 @@ namespace ValdeZo.Tests
             Assert.Equal("Select messages first.", f.labelInfo.Text);
             Ligne(f, "3").Selected = true;
             f.Supprime();
+            Assert.Equal("", f.labelInfo.Text);
             Aide.Attend(() => f.listMails.Items.Count == 2);
             Assert.DoesNotContain("Alarm code", Aide.Doveadm("fetch -u " + Aide.Compte + " hdr.subject mailbox INBOX all"));
             Assert.DoesNotContain(File.ReadAllLines(Aide.Dossier("INBOX") + "M.dat").Skip(1), l => Signature.DecryptString(l).Contains("Alarm code"));
