@@ -46,11 +46,12 @@ namespace ValdeZo
                 // This short pause follows creating the folder, before the file is used.
                 System.Threading.Thread.Sleep(200);
             }
+            XmlTextReader lireRq = null;
             try
             {
                 if (File.Exists(Appdata + "\\ValdeZo\\config.xml"))
                 {
-                    XmlTextReader lireRq = new XmlTextReader(Appdata + "\\ValdeZo\\config.xml");
+                    lireRq = new XmlTextReader(Appdata + "\\ValdeZo\\config.xml");
                     // DTDs are refused and external resolution is off, so the file cannot pull in
                     // external content while it is parsed.
                     lireRq.DtdProcessing = DtdProcessing.Prohibit;
@@ -101,7 +102,7 @@ namespace ValdeZo
                 }
                 else return "0";
             }
-            catch { return "0"; }
+            catch { if (lireRq != null) lireRq.Close(); return "0"; }
         }
 
         /// <summary>

@@ -328,13 +328,16 @@ namespace ValdeZo
                             catch
                             {
                                 // After any failure in the first pass, the worker waits five
-                                // seconds and runs the whole sequence once more. If it fails
-                                // again, the exception reaches the outer catch, which frees the
-                                // slot.
+                                // seconds and runs the sequence once more, skipping the swap when
+                                // Mx.dat has already become M.dat. If it fails again, the
+                                // exception reaches the outer catch, which frees the slot.
                                 Thread.Sleep(5000);
-                                File.Delete(CheminM + "M.dat");
-                                Thread.Sleep(100);
-                                File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                                if (File.Exists(CheminM + "Mx.dat"))
+                                {
+                                    File.Delete(CheminM + "M.dat");
+                                    Thread.Sleep(100);
+                                    File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                                }
                                 Thread.Sleep(500);
                                 File.Delete(CheminM + "M2.dat");
                                 File.Delete(CheminM + "M3.dat");
@@ -496,9 +499,12 @@ namespace ValdeZo
                             catch
                             {
                                 Thread.Sleep(5000);
-                                File.Delete(CheminM + "M.dat");
-                                Thread.Sleep(100);
-                                File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                                if (File.Exists(CheminM + "Mx.dat"))
+                                {
+                                    File.Delete(CheminM + "M.dat");
+                                    Thread.Sleep(100);
+                                    File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                                }
                                 Thread.Sleep(500);
                                 File.Delete(CheminM + "M2.dat");
                                 File.Delete(CheminM + "M3.dat");
@@ -651,9 +657,12 @@ namespace ValdeZo
                         catch
                         {
                             Thread.Sleep(5000);
-                            File.Delete(CheminM + "M.dat");
-                            Thread.Sleep(100);
-                            File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            if (File.Exists(CheminM + "Mx.dat"))
+                            {
+                                File.Delete(CheminM + "M.dat");
+                                Thread.Sleep(100);
+                                File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            }
                             Thread.Sleep(500);
                             File.Delete(CheminM + "M2.dat");
                             File.Delete(CheminM + "M3.dat");
@@ -806,9 +815,12 @@ namespace ValdeZo
                         catch
                         {
                             Thread.Sleep(5000);
-                            File.Delete(CheminM + "M.dat");
-                            Thread.Sleep(100);
-                            File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            if (File.Exists(CheminM + "Mx.dat"))
+                            {
+                                File.Delete(CheminM + "M.dat");
+                                Thread.Sleep(100);
+                                File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            }
                             Thread.Sleep(500);
                             File.Delete(CheminM + "M2.dat");
                             File.Delete(CheminM + "M3.dat");
@@ -961,9 +973,12 @@ namespace ValdeZo
                         catch
                         {
                             Thread.Sleep(5000);
-                            File.Delete(CheminM + "M.dat");
-                            Thread.Sleep(100);
-                            File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            if (File.Exists(CheminM + "Mx.dat"))
+                            {
+                                File.Delete(CheminM + "M.dat");
+                                Thread.Sleep(100);
+                                File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            }
                             Thread.Sleep(500);
                             File.Delete(CheminM + "M2.dat");
                             File.Delete(CheminM + "M3.dat");
@@ -1116,9 +1131,12 @@ namespace ValdeZo
                         catch
                         {
                             Thread.Sleep(5000);
-                            File.Delete(CheminM + "M.dat");
-                            Thread.Sleep(100);
-                            File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            if (File.Exists(CheminM + "Mx.dat"))
+                            {
+                                File.Delete(CheminM + "M.dat");
+                                Thread.Sleep(100);
+                                File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            }
                             Thread.Sleep(500);
                             File.Delete(CheminM + "M2.dat");
                             File.Delete(CheminM + "M3.dat");
@@ -1271,9 +1289,12 @@ namespace ValdeZo
                         catch
                         {
                             Thread.Sleep(5000);
-                            File.Delete(CheminM + "M.dat");
-                            Thread.Sleep(100);
-                            File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            if (File.Exists(CheminM + "Mx.dat"))
+                            {
+                                File.Delete(CheminM + "M.dat");
+                                Thread.Sleep(100);
+                                File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            }
                             Thread.Sleep(500);
                             File.Delete(CheminM + "M2.dat");
                             File.Delete(CheminM + "M3.dat");
@@ -1426,9 +1447,12 @@ namespace ValdeZo
                         catch
                         {
                             Thread.Sleep(5000);
-                            File.Delete(CheminM + "M.dat");
-                            Thread.Sleep(100);
-                            File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            if (File.Exists(CheminM + "Mx.dat"))
+                            {
+                                File.Delete(CheminM + "M.dat");
+                                Thread.Sleep(100);
+                                File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            }
                             Thread.Sleep(500);
                             File.Delete(CheminM + "M2.dat");
                             File.Delete(CheminM + "M3.dat");
@@ -1581,9 +1605,12 @@ namespace ValdeZo
                         catch
                         {
                             Thread.Sleep(5000);
-                            File.Delete(CheminM + "M.dat");
-                            Thread.Sleep(100);
-                            File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            if (File.Exists(CheminM + "Mx.dat"))
+                            {
+                                File.Delete(CheminM + "M.dat");
+                                Thread.Sleep(100);
+                                File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            }
                             Thread.Sleep(500);
                             File.Delete(CheminM + "M2.dat");
                             File.Delete(CheminM + "M3.dat");
@@ -1737,9 +1764,12 @@ namespace ValdeZo
                         catch
                         {
                             Thread.Sleep(5000);
-                            File.Delete(CheminM + "M.dat");
-                            Thread.Sleep(100);
-                            File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            if (File.Exists(CheminM + "Mx.dat"))
+                            {
+                                File.Delete(CheminM + "M.dat");
+                                Thread.Sleep(100);
+                                File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            }
                             Thread.Sleep(500);
                             File.Delete(CheminM + "M2.dat");
                             File.Delete(CheminM + "M3.dat");
@@ -1803,7 +1833,6 @@ namespace ValdeZo
                     catch
                     {
                         imap.Close();
-                        Memo.MM01 = "0";
                         return;
                     }
                     long UUIDD = 0;
@@ -1894,9 +1923,12 @@ namespace ValdeZo
                         catch
                         {
                             Thread.Sleep(5000);
-                            File.Delete(CheminM + "M.dat");
-                            Thread.Sleep(100);
-                            File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            if (File.Exists(CheminM + "Mx.dat"))
+                            {
+                                File.Delete(CheminM + "M.dat");
+                                Thread.Sleep(100);
+                                File.Move(CheminM + "Mx.dat", CheminM + "M.dat");
+                            }
                             Thread.Sleep(500);
                             File.Delete(CheminM + "M2.dat");
                             File.Delete(CheminM + "M3.dat");

@@ -109,6 +109,16 @@ namespace ValdeZo.Tests
             Assert.Equal(new md5e { MD5 = "abc" }.MD5, Mdp.MD5);
             Assert.True(Mdp.MDPexist);
             f.Close();
+
+            // A value that does not read as a number ends the reading, and the next save still
+            // rewrites the file.
+            string config = Path.Combine(Aide.AppData, "config.xml");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("L3=\"210\"", "L3=\"x\""));
+            f = Aide.Demarre();
+            f.Show();
+            f.Close();
+            Assert.Contains("L3=\"", File.ReadAllText(config));
+            Assert.DoesNotContain("L3=\"x\"", File.ReadAllText(config));
         }
 
         [Fact]

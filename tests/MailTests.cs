@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -77,6 +78,15 @@ namespace ValdeZo.Tests
             Aide.Attend(() => Ligne(f, "2").SubItems[4].Text == "S");
             Assert.Contains("\\Seen", Aide.Doveadm("fetch -u " + Aide.Compte + " flags mailbox INBOX uid 2"));
             Assert.DoesNotContain("\\Seen", Aide.Doveadm("fetch -u " + Aide.Compte + " flags mailbox INBOX uid 1"));
+
+            // A backup copy that cannot be replaced fails both passes after the swap: M.dat stays.
+            Aide.Attend(() => Memo.MM01 == "0");
+            File.Delete(Aide.Dossier("INBOX") + "M3.dat");
+            Directory.CreateDirectory(Aide.Dossier("INBOX") + "M3.dat");
+            f.Ouvre(Ligne(f, "1"));
+            Aide.Attend(() => Memo.MM01 == "1");
+            Aide.Attend(() => Memo.MM01 == "0");
+            Assert.Contains(File.ReadAllLines(Aide.Dossier("INBOX") + "M.dat"), l => Signature.DecryptString(l).StartsWith("1^1^") && Signature.DecryptString(l).EndsWith("^S^0"));
         }
 
         [Fact]
@@ -127,6 +137,14 @@ namespace ValdeZo.Tests
             Aide.Attend(() => Memo.COPIER01 == "0");
             Assert.Equal(index, File.ReadAllBytes(Aide.Dossier("INBOX") + "M.dat"));
             Assert.Contains("Lunch on Friday", Aide.Doveadm("fetch -u " + Aide.Compte + " hdr.subject mailbox INBOX all"));
+
+            // All ten slots busy: the overflow worker, refused, frees none of them.
+            Memo.MM01 = Memo.MM02 = Memo.MM03 = Memo.MM04 = Memo.MM05 = Memo.MM06 = Memo.MM07 = Memo.MM08 = Memo.MM09 = Memo.MM10 = "1";
+            MajSee vu = new MajSee();
+            vu.EmailVu = "INBOX^1^127.0.0.1^0^10143^" + Aide.Compte + "^faux^" + Aide.Dossier("INBOX") + "^0";
+            ((Thread)typeof(MajSee).GetField("PLUST", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(vu)).Join();
+            Assert.Equal("1", Memo.MM01);
+            Memo.MM01 = Memo.MM02 = Memo.MM03 = Memo.MM04 = Memo.MM05 = Memo.MM06 = Memo.MM07 = Memo.MM08 = Memo.MM09 = Memo.MM10 = "0";
 
             Aide.Connecte(f, "faux");
             Assert.StartsWith("Connection refused:", f.labelInfo.Text);
