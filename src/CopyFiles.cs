@@ -113,10 +113,8 @@ namespace ValdeZo
                 {
                     try
                     {
-                        // Marks slot 01 busy for Select. The worker sets this flag itself once it
-                        // runs; Cop01 does not set it before Start. Every exit path below puts it
-                        // back to "0": the early returns, normal completion and the outer catch.
-                        Memo.COPIER01 = "1";
+                        // Every exit path below puts the slot's flag back to "0": the early
+                        // returns, normal completion and the outer catch.
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -226,6 +224,8 @@ namespace ValdeZo
                         Memo.COPIER01 = "0";
                     }
                 });
+            // Marks slot 01 busy for Select before the worker starts.
+            Memo.COPIER01 = "1";
             Copy01.Start();
         }
 
@@ -240,7 +240,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER02 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -308,6 +307,7 @@ namespace ValdeZo
                         Memo.COPIER02 = "0";
                     }
                 });
+            Memo.COPIER02 = "1";
             Copy02.Start();
         }
 
@@ -321,7 +321,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER03 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -386,6 +385,7 @@ namespace ValdeZo
                         Memo.COPIER03 = "0";
                     }
                 });
+            Memo.COPIER03 = "1";
             Copy03.Start();
         }
 
@@ -399,7 +399,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER04 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -464,6 +463,7 @@ namespace ValdeZo
                         Memo.COPIER04 = "0";
                     }
                 });
+            Memo.COPIER04 = "1";
             Copy04.Start();
         }
 
@@ -477,7 +477,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER05 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -542,6 +541,7 @@ namespace ValdeZo
                         Memo.COPIER05 = "0";
                     }
                 });
+            Memo.COPIER05 = "1";
             Copy05.Start();
         }
 
@@ -555,7 +555,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER06 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -620,6 +619,7 @@ namespace ValdeZo
                         Memo.COPIER06 = "0";
                     }
                 });
+            Memo.COPIER06 = "1";
             Copy06.Start();
         }
 
@@ -633,7 +633,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER07 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -698,6 +697,7 @@ namespace ValdeZo
                         Memo.COPIER07 = "0";
                     }
                 });
+            Memo.COPIER07 = "1";
             Copy07.Start();
         }
 
@@ -711,7 +711,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER08 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -776,6 +775,7 @@ namespace ValdeZo
                         Memo.COPIER08 = "0";
                     }
                 });
+            Memo.COPIER08 = "1";
             Copy08.Start();
         }
 
@@ -789,7 +789,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER09 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -854,6 +853,7 @@ namespace ValdeZo
                         Memo.COPIER09 = "0";
                     }
                 });
+            Memo.COPIER09 = "1";
             Copy09.Start();
         }
 
@@ -867,7 +867,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER10 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -932,6 +931,7 @@ namespace ValdeZo
                         Memo.COPIER10 = "0";
                     }
                 });
+            Memo.COPIER10 = "1";
             Copy10.Start();
         }
 
@@ -945,7 +945,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER11 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -1010,6 +1009,7 @@ namespace ValdeZo
                         Memo.COPIER11 = "0";
                     }
                 });
+            Memo.COPIER11 = "1";
             Copy11.Start();
         }
 
@@ -1023,7 +1023,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER12 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -1088,6 +1087,7 @@ namespace ValdeZo
                         Memo.COPIER12 = "0";
                     }
                 });
+            Memo.COPIER12 = "1";
             Copy12.Start();
         }
 
@@ -1101,7 +1101,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER13 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -1166,6 +1165,7 @@ namespace ValdeZo
                         Memo.COPIER13 = "0";
                     }
                 });
+            Memo.COPIER13 = "1";
             Copy13.Start();
         }
 
@@ -1179,7 +1179,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER14 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -1244,6 +1243,7 @@ namespace ValdeZo
                         Memo.COPIER14 = "0";
                     }
                 });
+            Memo.COPIER14 = "1";
             Copy14.Start();
         }
 
@@ -1258,7 +1258,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        Memo.COPIER15 = "1";
                         List<Int64> Deleted = new List<Int64>();
                         Deleted.Clear();
                         string[] strDeleted;
@@ -1323,6 +1322,7 @@ namespace ValdeZo
                         Memo.COPIER15 = "0";
                     }
                 });
+            Memo.COPIER15 = "1";
             Copy15.Start();
         }
 

@@ -111,9 +111,7 @@ class EnrFich
 			{
 			try
 				{
-      			// Marks the slot busy from inside the thread. Every exit path below writes "0"
-      			// back.
-      			Memo.LOADDOS01 = "1";
+      			// Every exit path below writes "0" back to the slot's flag.
       			List<string> m7 = new List<string>();
       			m7.Clear();
       			// The 100 is replaced at once. A QtMax that is not a whole number makes
@@ -291,8 +289,9 @@ class EnrFich
 				 	}
 			});
 
-		// Returns immediately. The caller learns that the slot is busy only through
-		// Memo.LOADDOS01.
+		// Returns immediately. The slot is marked busy before the thread starts, and the caller
+		// learns that it is busy only through Memo.LOADDOS01.
+		Memo.LOADDOS01 = "1";
 		LoadDossier01.Start();
 		}
 	#endregion
@@ -307,7 +306,6 @@ class EnrFich
 			{
 			try
 				{
-      		Memo.LOADDOS02 = "1";
       		List<string> m7 = new List<string>();
       		m7.Clear();
       		int Max = 100;
@@ -421,6 +419,7 @@ class EnrFich
 					Memo.LOADDOS02 = "0";
 				 	}
 			});
+		Memo.LOADDOS02 = "1";
 		LoadDossier02.Start();
 		}
 	#endregion
@@ -435,7 +434,6 @@ class EnrFich
 			{
 			try
 				{
-      		Memo.LOADDOS03 = "1";
       		List<string> m7 = new List<string>();
       		m7.Clear();
       		int Max = 100;
@@ -550,6 +548,7 @@ class EnrFich
 				 	}
 			});
 
+		Memo.LOADDOS03 = "1";
 		LoadDossier03.Start();
 		}
 	#endregion
@@ -564,7 +563,6 @@ class EnrFich
 			{
 			try
 				{
-      		Memo.LOADDOS04 = "1";
       		List<string> m7 = new List<string>();
       		m7.Clear();
       		int Max = 100;
@@ -677,6 +675,7 @@ class EnrFich
 					Memo.LOADDOS04 = "0";
 				 	}
 			});
+		Memo.LOADDOS04 = "1";
 		LoadDossier04.Start();
 		}
 	#endregion
@@ -691,7 +690,6 @@ class EnrFich
 			{
 			try
 				{
-      			Memo.LOADDOS05 = "1";
       			List<string> m7 = new List<string>();
       			m7.Clear();
       			int Max = 100;
@@ -813,6 +811,7 @@ class EnrFich
 				 	}
 			});
 
+		Memo.LOADDOS05 = "1";
 		LoadDossier05.Start();
 		}
 	#endregion
@@ -827,7 +826,6 @@ class EnrFich
 			{
 			try
 				{
-      			Memo.LOADDOS06 = "1";
       			List<string> m7 = new List<string>();
       			m7.Clear();
       			int Max = 100;
@@ -949,6 +947,7 @@ class EnrFich
 				 	}
 			});
 
+		Memo.LOADDOS06 = "1";
 		LoadDossier06.Start();
 		}
 	#endregion
@@ -963,7 +962,6 @@ class EnrFich
 			{
 			try
 				{
-      			Memo.LOADDOS07 = "1";
       			List<string> m7 = new List<string>();
       			m7.Clear();
       			int Max = 100;
@@ -1078,6 +1076,7 @@ class EnrFich
 				 	}
 			});
 
+		Memo.LOADDOS07 = "1";
 		LoadDossier07.Start();
 		}
 	#endregion
@@ -1092,7 +1091,6 @@ class EnrFich
 			{
 			try
 				{
-      			Memo.LOADDOS08 = "1";
       			List<string> m7 = new List<string>();
       			m7.Clear();
       			int Max = 100;
@@ -1207,6 +1205,7 @@ class EnrFich
 				 	}
 			});
 
+		Memo.LOADDOS08 = "1";
 		LoadDossier08.Start();
 		}
 	#endregion
@@ -1221,7 +1220,6 @@ class EnrFich
 			{
 			try
 				{
-      			Memo.LOADDOS09 = "1";
       			List<string> m7 = new List<string>();
       			m7.Clear();
       			int Max = 100;
@@ -1336,6 +1334,7 @@ class EnrFich
 				 	}
 			});
 
+		Memo.LOADDOS09 = "1";
 		LoadDossier09.Start();
 		}
 	#endregion
@@ -1350,7 +1349,6 @@ class EnrFich
 			{
 			try
 				{
-      			Memo.LOADDOS10 = "1";
       			List<string> m7 = new List<string>();
       			m7.Clear();
       			int Max = 100;
@@ -1465,6 +1463,7 @@ class EnrFich
 				 	}
 			});
 
+		Memo.LOADDOS10 = "1";
 		LoadDossier10.Start();
 		}
 	#endregion
@@ -1479,7 +1478,6 @@ class EnrFich
 			{
 			try
 				{
-      			Memo.LOADDOS11 = "1";
       			List<string> m7 = new List<string>();
       			m7.Clear();
       			int Max = 100;
@@ -1594,6 +1592,7 @@ class EnrFich
 				 	}
 			});
 
+		Memo.LOADDOS11 = "1";
 		LoadDossier11.Start();
 		}
 	#endregion
@@ -1608,7 +1607,6 @@ class EnrFich
 			{
 			try
 				{
-      			Memo.LOADDOS12 = "1";
       			List<string> m7 = new List<string>();
       			m7.Clear();
       			int Max = 100;
@@ -1723,6 +1721,7 @@ class EnrFich
 				 	}
 			});
 
+		Memo.LOADDOS12 = "1";
 		LoadDossier12.Start();
 		}
 	#endregion
@@ -1737,7 +1736,6 @@ class EnrFich
 			{
 			try
 				{
-      			Memo.LOADDOS13 = "1";
       			List<string> m7 = new List<string>();
       			m7.Clear();
       			int Max = 100;
@@ -1859,6 +1857,7 @@ class EnrFich
 				 	}
 			});
 
+		Memo.LOADDOS13 = "1";
 		LoadDossier13.Start();
 		}
 	#endregion
@@ -1873,7 +1872,6 @@ class EnrFich
 			{
 			try
 				{
-      			Memo.LOADDOS14 = "1";
       			List<string> m7 = new List<string>();
       			m7.Clear();
       			int Max = 100;
@@ -1988,6 +1986,7 @@ class EnrFich
 				 	}
 			});
 
+		Memo.LOADDOS14 = "1";
 		LoadDossier14.Start();
 		}
 	#endregion
@@ -2002,7 +2001,6 @@ class EnrFich
 			{
 			try
 				{
-      			Memo.LOADDOS15 = "1";
       			List<string> m7 = new List<string>();
       			m7.Clear();
       			int Max = 100;
@@ -2117,6 +2115,7 @@ class EnrFich
 				 	}
 			});
 
+		Memo.LOADDOS15 = "1";
 		LoadDossier15.Start();
 		}
 	#endregion

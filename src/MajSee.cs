@@ -139,9 +139,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        // The slot is marked busy from inside the new thread, as soon as it starts
-                        // running.
-                        Memo.MM01 = "1";
                         bool Gmail = false;
                         string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
                         if (eses[1].ToLower() == "gmail.com")
@@ -363,6 +360,9 @@ namespace ValdeZo
                         Memo.MM01 = "0";
                     }
                 });
+            // The slot is marked busy before the thread starts, so the next request cannot take it
+            // too.
+            Memo.MM01 = "1";
             maj01.Start();
         }
 
@@ -375,8 +375,6 @@ namespace ValdeZo
                 {
                     try
                     {
-                        // Busy flag for slot 2, set from inside the thread.
-                        Memo.MM02 = "1";
                         bool Gmail = false;
                         string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
                         if (eses[1].ToLower() == "gmail.com")
@@ -526,6 +524,7 @@ namespace ValdeZo
                         Memo.MM02 = "0";
                     }
                 });
+            Memo.MM02 = "1";
             maj02.Start();
         }
 
@@ -538,7 +537,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.MM03 = "1";
                     bool Gmail = false;
                     string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
                     if (eses[1].ToLower() == "gmail.com")
@@ -684,6 +682,7 @@ namespace ValdeZo
                     Memo.MM03 = "0";
                 }
             });
+            Memo.MM03 = "1";
             maj03.Start();
         }
 
@@ -696,7 +695,6 @@ namespace ValdeZo
             {
             try
             {
-                Memo.MM04 = "1";
                     bool Gmail = false;
                     string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
                     if (eses[1].ToLower() == "gmail.com")
@@ -842,6 +840,7 @@ namespace ValdeZo
                     Memo.MM04 = "0";
                 }
             });
+            Memo.MM04 = "1";
             maj04.Start();
         }
 
@@ -854,7 +853,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.MM05 = "1";
                     bool Gmail = false;
                     string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
                     if (eses[1].ToLower() == "gmail.com")
@@ -1000,6 +998,7 @@ namespace ValdeZo
                     Memo.MM05 = "0";
                 }
             });
+            Memo.MM05 = "1";
             maj05.Start();
         }
 
@@ -1012,7 +1011,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.MM06 = "1";
                     bool Gmail = false;
                     string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
                     if (eses[1].ToLower() == "gmail.com")
@@ -1158,6 +1156,7 @@ namespace ValdeZo
                     Memo.MM06 = "0";
                 }
             });
+            Memo.MM06 = "1";
             maj06.Start();
         }
 
@@ -1170,7 +1169,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.MM07 = "1";
                     bool Gmail = false;
                     string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
                     if (eses[1].ToLower() == "gmail.com")
@@ -1316,6 +1314,7 @@ namespace ValdeZo
                     Memo.MM07 = "0";
                 }
             });
+            Memo.MM07 = "1";
             maj07.Start();
         }
 
@@ -1328,7 +1327,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.MM08 = "1";
                     bool Gmail = false;
                     string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
                     if (eses[1].ToLower() == "gmail.com")
@@ -1474,6 +1472,7 @@ namespace ValdeZo
                     Memo.MM08 = "0";
                 }
             });
+            Memo.MM08 = "1";
             maj08.Start();
         }
 
@@ -1486,7 +1485,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.MM09 = "1";
                     bool Gmail = false;
                     string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
                     if (eses[1].ToLower() == "gmail.com")
@@ -1632,6 +1630,7 @@ namespace ValdeZo
                     Memo.MM09 = "0";
                 }
             });
+            Memo.MM09 = "1";
             maj09.Start();
         }
 
@@ -1645,7 +1644,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.MM10 = "1";
                     bool Gmail = false;
                     string[] eses = Ccompte.Split(new string[] { "@"}, StringSplitOptions.None);
                     if (eses[1].ToLower() == "gmail.com")
@@ -1791,6 +1789,7 @@ namespace ValdeZo
                     Memo.MM10 = "0";
                 }
             });
+            Memo.MM10 = "1";
             maj10.Start();
         }
 

@@ -46,7 +46,7 @@ namespace ValdeZo
             // the caller's thread, before any worker starts.
             string[] tableau = Valeur.Split(new[] { "^" }, StringSplitOptions.None);
             // Slots are tried in order from 01 to 10, and the first whose flag is "0" takes the
-            // request. A slot's flag becomes "1" only once its worker thread is running. When all
+            // request. A slot's flag becomes "1" just before its worker thread starts. When all
             // ten slots are busy, the request goes to the overflow worker, which has no flag and
             // is always used.
             if (Memo.EFFACER01 == "0") { this.Eff01(tableau[0], tableau[1], tableau[2], tableau[3], tableau[4], tableau[5], tableau[6], tableau[7]); return ""; }
@@ -72,9 +72,8 @@ namespace ValdeZo
             {
                 try
                 {
-                    // Busy from here on. Every exit path below resets the flag to "0" so that
-                    // Select can hand this slot a later request.
-                    Memo.EFFACER01 = "1";
+                    // Every exit path below resets the flag to "0" so that Select can hand this
+                    // slot a later request.
                     List<long> list = new List<long>();
                     // The identifier list is expected to end with "*", so the final piece is
                     // always dropped. For example, "12*15*" splits into "12", "15" and "", and
@@ -164,6 +163,7 @@ namespace ValdeZo
                 }
             });
 
+            Memo.EFFACER01 = "1";
             Del01.Start();
         }
         private void Eff02(string COMPTE, string PORT, string SSL, string IMAP, string PASS, string PathDE, string UUIDde, string LISTE)
@@ -172,7 +172,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.EFFACER02 = "1";
                     List<long> list = new List<long>();
                     string[] segment = LISTE.Split(new[] { "*" }, StringSplitOptions.None);
                     int na = segment.Length;
@@ -230,6 +229,7 @@ namespace ValdeZo
                 }
             });
 
+            Memo.EFFACER02 = "1";
             Del02.Start();
         }
         private void Eff03(string COMPTE, string PORT, string SSL, string IMAP, string PASS, string PathDE, string UUIDde, string LISTE)
@@ -238,7 +238,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.EFFACER03 = "1";
                     List<long> list = new List<long>();
                     string[] segment = LISTE.Split(new[] { "*" }, StringSplitOptions.None);
                     int na = segment.Length;
@@ -296,6 +295,7 @@ namespace ValdeZo
                 }
             });
 
+            Memo.EFFACER03 = "1";
             Del03.Start();
         }
         private void Eff04(string COMPTE, string PORT, string SSL, string IMAP, string PASS, string PathDE, string UUIDde, string LISTE)
@@ -304,7 +304,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.EFFACER04= "1";
                     List<long> list = new List<long>();
                     string[] segment = LISTE.Split(new[] { "*" }, StringSplitOptions.None);
                     int na = segment.Length;
@@ -361,6 +360,7 @@ namespace ValdeZo
                     return;
                 }
             });
+            Memo.EFFACER04 = "1";
             Del04.Start();
         }
         private void Eff05(string COMPTE, string PORT, string SSL, string IMAP, string PASS, string PathDE, string UUIDde, string LISTE)
@@ -369,7 +369,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.EFFACER05 = "1";
                     List<long> list = new List<long>();
                     string[] segment = LISTE.Split(new[] { "*" }, StringSplitOptions.None);
                     int na = segment.Length;
@@ -426,6 +425,7 @@ namespace ValdeZo
                     return;
                 }
             });
+            Memo.EFFACER05 = "1";
             Del05.Start();
         }
         private void Eff06(string COMPTE, string PORT, string SSL, string IMAP, string PASS, string PathDE, string UUIDde, string LISTE)
@@ -434,7 +434,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.EFFACER06 = "1";
                     List<long> list = new List<long>();
                     string[] segment = LISTE.Split(new[] { "*" }, StringSplitOptions.None);
                     int na = segment.Length;
@@ -492,6 +491,7 @@ namespace ValdeZo
                 }
             });
 
+            Memo.EFFACER06 = "1";
             Del06.Start();
         }
         private void Eff07(string COMPTE, string PORT, string SSL, string IMAP, string PASS, string PathDE, string UUIDde, string LISTE)
@@ -500,7 +500,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.EFFACER07 = "1";
                     List<long> list = new List<long>();
                     string[] segment = LISTE.Split(new[] { "*" }, StringSplitOptions.None);
                     int na = segment.Length;
@@ -558,6 +557,7 @@ namespace ValdeZo
                 }
             });
 
+            Memo.EFFACER07 = "1";
             Del07.Start();
         }
         private void Eff08(string COMPTE, string PORT, string SSL, string IMAP, string PASS, string PathDE, string UUIDde, string LISTE)
@@ -566,7 +566,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.EFFACER08 = "1";
                     List<long> list = new List<long>();
                     string[] segment = LISTE.Split(new[] { "*" }, StringSplitOptions.None);
                     int na = segment.Length;
@@ -624,6 +623,7 @@ namespace ValdeZo
                 }
             });
 
+            Memo.EFFACER08 = "1";
             Del08.Start();
         }
         private void Eff09(string COMPTE, string PORT, string SSL, string IMAP, string PASS, string PathDE, string UUIDde, string LISTE)
@@ -632,7 +632,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.EFFACER09 = "1";
                     List<long> list = new List<long>();
                     string[] segment = LISTE.Split(new[] { "*" }, StringSplitOptions.None);
                     int na = segment.Length;
@@ -690,6 +689,7 @@ namespace ValdeZo
                 }
             });
 
+            Memo.EFFACER09 = "1";
             Del09.Start();
         }
         private void Eff10(string COMPTE, string PORT, string SSL, string IMAP, string PASS, string PathDE, string UUIDde, string LISTE)
@@ -698,7 +698,6 @@ namespace ValdeZo
             {
                 try
                 {
-                    Memo.EFFACER10 = "1";
                     List<long> list = new List<long>();
                     string[] segment = LISTE.Split(new[] { "*" }, StringSplitOptions.None);
                     int na = segment.Length;
@@ -756,6 +755,7 @@ namespace ValdeZo
                 }
             });
 
+            Memo.EFFACER10 = "1";
             Del10.Start();
         }
         /// <summary>
