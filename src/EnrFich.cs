@@ -229,10 +229,9 @@ class EnrFich
 
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						// The existence test is on the bare name with no extension,
-	         						// while the files written below carry .emla, .eml and .emlc
-	         						// extensions.
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						// A message is saved once: .emlc is the last of the three
+	         						// files written below, so its presence means all are there.
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								// The attachment list has the form count, then one '^' and
          								// one name per attachment. Example: "2^a.pdf^b.jpg". A
@@ -379,7 +378,7 @@ class EnrFich
 								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -506,7 +505,7 @@ class EnrFich
 								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -634,7 +633,7 @@ class EnrFich
 								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -768,7 +767,7 @@ class EnrFich
 
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -904,7 +903,7 @@ class EnrFich
 
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -1033,7 +1032,7 @@ class EnrFich
 								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -1162,7 +1161,7 @@ class EnrFich
 								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -1291,7 +1290,7 @@ class EnrFich
 								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -1420,7 +1419,7 @@ class EnrFich
 								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -1549,7 +1548,7 @@ class EnrFich
 								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -1678,7 +1677,7 @@ class EnrFich
 								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -1814,7 +1813,7 @@ class EnrFich
 
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -1943,7 +1942,7 @@ class EnrFich
 								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -2072,7 +2071,7 @@ class EnrFich
 								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
@@ -2210,7 +2209,7 @@ class EnrFich
 
 	  							if (l4[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1]))
+	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
 	         							{
          								string L1 = m2.Attachments.Count.ToString();
          								if (m2.Attachments.Count > 0)
