@@ -50,7 +50,7 @@ class EnrFich
 	/// </summary>
 	string VPMver = Version.VER;
 
-	#region		D4 Enregistre le Fichier
+	#region		Enregistre le Fichier
 
 	/// <summary>
 	/// Write-only entry point. Assigning a caret-joined request starts a download, and there is
@@ -63,7 +63,7 @@ class EnrFich
 	}
 	#endregion
 
-	#region		D4 Enregistre le Fichier
+	#region		Enregistre le Fichier
 	/// <summary>
 	/// Expects at least eight '^'-separated fields in this order: local folder prefix, IMAP host,
 	/// security mode, port, account, password, folder name and maximum message count. With fewer
@@ -100,7 +100,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Runs one download job for slot 01 on a new thread. Every failure inside the thread ends in a
 	/// catch that sets the slot's flag back to "0", so the slot becomes free again.
@@ -295,7 +295,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS02.
 	/// </summary>
@@ -423,7 +423,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS03.
 	/// </summary>
@@ -552,7 +552,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS04.
 	/// </summary>
@@ -679,7 +679,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS05.
 	/// </summary>
@@ -815,7 +815,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS06.
 	/// </summary>
@@ -951,7 +951,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS07.
 	/// </summary>
@@ -1080,7 +1080,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS08.
 	/// </summary>
@@ -1209,7 +1209,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS09.
 	/// </summary>
@@ -1338,7 +1338,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS10.
 	/// </summary>
@@ -1467,7 +1467,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS11.
 	/// </summary>
@@ -1596,7 +1596,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS12.
 	/// </summary>
@@ -1725,7 +1725,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS13.
 	/// </summary>
@@ -1861,7 +1861,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS14.
 	/// </summary>
@@ -1990,7 +1990,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Same steps as slot 01, tracked by Memo.LOADDOS15.
 	/// </summary>
@@ -2119,7 +2119,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 Telecharge les Fichiers
+	#region		Telecharge les Fichiers
 	/// <summary>
 	/// Overflow job with the same steps as slot 01. No busy flag is set or cleared, so the failure
 	/// paths only close the connection or stop silently.
@@ -2253,7 +2253,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 EncryptString
+	#region		EncryptString
 	/// <summary>
 	/// Returns Base64 ciphertext, or the literal text "Error" on any failure. Callers write either
 	/// result to disk without checking which one they got.
@@ -2293,7 +2293,7 @@ class EnrFich
 		}
 	#endregion
 
-	#region		D4 DecryptString
+	#region		DecryptString
 	/// <summary>
 	/// Reverses EncryptString and must use the same derivation inputs and byte order: key first,
 	/// then IV. Any failure, such as bad Base64, a wrong key or bad padding, returns "Error".
