@@ -113,11 +113,9 @@ class EnrFich
 				{
       			// Every exit path below writes "0" back to the slot's flag.
       			List<string> m7 = new List<string>();
-      			m7.Clear();
-      			// The 100 is replaced at once. A QtMax that is not a whole number makes
-      			// Convert.ToInt32 throw, and the outer catch then frees the slot.
-      			int Max = 100;
-      			Max = Convert.ToInt32(QtMax);
+      			// A QtMax that is not a whole number makes Convert.ToInt32 throw, and the
+      			// outer catch then frees the slot.
+      			int Max = Convert.ToInt32(QtMax);
       			// Becomes true only when a selectable folder with exactly the requested name is
       			// found.
       			bool wok = false;
@@ -187,10 +185,10 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// The first line is read and discarded, so only the second and
 								// later lines hold UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
                      				// Each decrypted line is in "name^uid" order and is stored
@@ -224,8 +222,7 @@ class EnrFich
 							// with its own file name.
 							foreach (string l2 in m7)
 								{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 
 	  							if (l4[0] == uid.ToString())
 	  								{
@@ -254,14 +251,10 @@ class EnrFich
        							// leave nothing to list.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							// J2 is the same object as m2, not a copy. RemoveAttachments
-     							// therefore also strips m2, which is not used again for this UID.
-     							IMail J2 = m2;
-
    								// With the attachments removed, the rendered .emlc is the lighter
    								// copy of the message.
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							// The .eml file is encrypted from the raw downloaded text, so it
      							// keeps the attachments even though the parsed object was stripped
@@ -306,9 +299,7 @@ class EnrFich
 			try
 				{
       		List<string> m7 = new List<string>();
-      		m7.Clear();
-      		int Max = 100;
-      		Max = Convert.ToInt32(QtMax);
+      		int Max = Convert.ToInt32(QtMax);
       		bool wok = false;
 				Imap imap = new Imap();
       		imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -352,10 +343,10 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// The first line of M4.dat is skipped. The remaining lines decrypt
 								// to "name^uid" and are stored as "uid^name".
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
@@ -374,8 +365,7 @@ class EnrFich
      					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
 							foreach (string l2 in m7)
 								{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
 	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
@@ -396,9 +386,8 @@ class EnrFich
        							// The attachment list is saved before RemoveAttachments strips the
        							// shared message object.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
-     							IMail J2 = m2;
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
      							// The full copy comes from the raw eml text, so it keeps the
      							// attachments.
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
@@ -434,9 +423,7 @@ class EnrFich
 			try
 				{
       		List<string> m7 = new List<string>();
-      		m7.Clear();
-      		int Max = 100;
-      		Max = Convert.ToInt32(QtMax);
+      		int Max = Convert.ToInt32(QtMax);
       		bool wok = false;
 				Imap imap = new Imap();
       		imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -481,9 +468,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 		   		   	 			string RetValue = DecryptString (line);
@@ -501,8 +488,7 @@ class EnrFich
      					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
 							foreach (string l2 in m7)
 		  		  			{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
 	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
@@ -520,13 +506,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
@@ -563,9 +548,7 @@ class EnrFich
 			try
 				{
       		List<string> m7 = new List<string>();
-      		m7.Clear();
-      		int Max = 100;
-      		Max = Convert.ToInt32(QtMax);
+      		int Max = Convert.ToInt32(QtMax);
       		bool wok = false;
 				Imap imap = new Imap();
       		imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -609,9 +592,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 		   		   	 			string RetValue = DecryptString (line);
@@ -629,8 +612,7 @@ class EnrFich
      					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
 							foreach (string l2 in m7)
 		  		  			{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
 	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
@@ -648,13 +630,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
@@ -690,9 +671,7 @@ class EnrFich
 			try
 				{
       			List<string> m7 = new List<string>();
-      			m7.Clear();
-      			int Max = 100;
-      			Max = Convert.ToInt32(QtMax);
+      			int Max = Convert.ToInt32(QtMax);
       			bool wok = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -736,9 +715,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 
@@ -762,8 +741,7 @@ class EnrFich
 
 							foreach (string l2 in m7)
 		  		  			{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 
 	  							if (l4[0] == uid.ToString())
 	  								{
@@ -782,13 +760,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
@@ -826,9 +803,7 @@ class EnrFich
 			try
 				{
       			List<string> m7 = new List<string>();
-      			m7.Clear();
-      			int Max = 100;
-      			Max = Convert.ToInt32(QtMax);
+      			int Max = Convert.ToInt32(QtMax);
       			bool wok = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -875,9 +850,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
@@ -898,8 +873,7 @@ class EnrFich
 
 							foreach (string l2 in m7)
 		  		  			{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 
 	  							if (l4[0] == uid.ToString())
 	  								{
@@ -918,13 +892,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
@@ -962,9 +935,7 @@ class EnrFich
 			try
 				{
       			List<string> m7 = new List<string>();
-      			m7.Clear();
-      			int Max = 100;
-      			Max = Convert.ToInt32(QtMax);
+      			int Max = Convert.ToInt32(QtMax);
       			bool wok = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -1008,9 +979,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
@@ -1028,8 +999,7 @@ class EnrFich
      					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
 							foreach (string l2 in m7)
 		  		  			{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
 	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
@@ -1047,13 +1017,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
@@ -1091,9 +1060,7 @@ class EnrFich
 			try
 				{
       			List<string> m7 = new List<string>();
-      			m7.Clear();
-      			int Max = 100;
-      			Max = Convert.ToInt32(QtMax);
+      			int Max = Convert.ToInt32(QtMax);
       			bool wok = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -1137,9 +1104,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
@@ -1157,8 +1124,7 @@ class EnrFich
      					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
 							foreach (string l2 in m7)
 		  		  			{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
 	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
@@ -1176,13 +1142,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
@@ -1220,9 +1185,7 @@ class EnrFich
 			try
 				{
       			List<string> m7 = new List<string>();
-      			m7.Clear();
-      			int Max = 100;
-      			Max = Convert.ToInt32(QtMax);
+      			int Max = Convert.ToInt32(QtMax);
       			bool wok = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -1266,9 +1229,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
@@ -1286,8 +1249,7 @@ class EnrFich
      					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
 							foreach (string l2 in m7)
 		  		  			{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
 	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
@@ -1305,13 +1267,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
@@ -1349,9 +1310,7 @@ class EnrFich
 			try
 				{
       			List<string> m7 = new List<string>();
-      			m7.Clear();
-      			int Max = 100;
-      			Max = Convert.ToInt32(QtMax);
+      			int Max = Convert.ToInt32(QtMax);
       			bool wok = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -1395,9 +1354,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
@@ -1415,8 +1374,7 @@ class EnrFich
      					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
 							foreach (string l2 in m7)
 		  		  			{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
 	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
@@ -1434,13 +1392,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
@@ -1478,9 +1435,7 @@ class EnrFich
 			try
 				{
       			List<string> m7 = new List<string>();
-      			m7.Clear();
-      			int Max = 100;
-      			Max = Convert.ToInt32(QtMax);
+      			int Max = Convert.ToInt32(QtMax);
       			bool wok = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -1524,9 +1479,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
@@ -1544,8 +1499,7 @@ class EnrFich
      					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
 							foreach (string l2 in m7)
 		  		  			{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
 	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
@@ -1563,13 +1517,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
@@ -1607,9 +1560,7 @@ class EnrFich
 			try
 				{
       			List<string> m7 = new List<string>();
-      			m7.Clear();
-      			int Max = 100;
-      			Max = Convert.ToInt32(QtMax);
+      			int Max = Convert.ToInt32(QtMax);
       			bool wok = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -1653,9 +1604,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
@@ -1673,8 +1624,7 @@ class EnrFich
      					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
 							foreach (string l2 in m7)
 		  		  			{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
 	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
@@ -1692,13 +1642,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
@@ -1736,9 +1685,7 @@ class EnrFich
 			try
 				{
       			List<string> m7 = new List<string>();
-      			m7.Clear();
-      			int Max = 100;
-      			Max = Convert.ToInt32(QtMax);
+      			int Max = Convert.ToInt32(QtMax);
       			bool wok = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -1785,9 +1732,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
@@ -1808,8 +1755,7 @@ class EnrFich
 
 							foreach (string l2 in m7)
 		  		  			{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 
 	  							if (l4[0] == uid.ToString())
 	  								{
@@ -1828,13 +1774,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
@@ -1872,9 +1817,7 @@ class EnrFich
 			try
 				{
       			List<string> m7 = new List<string>();
-      			m7.Clear();
-      			int Max = 100;
-      			Max = Convert.ToInt32(QtMax);
+      			int Max = Convert.ToInt32(QtMax);
       			bool wok = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -1918,9 +1861,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
@@ -1938,8 +1881,7 @@ class EnrFich
      					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
 							foreach (string l2 in m7)
 		  		  			{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
 	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
@@ -1957,13 +1899,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
@@ -2001,9 +1942,7 @@ class EnrFich
 			try
 				{
       			List<string> m7 = new List<string>();
-      			m7.Clear();
-      			int Max = 100;
-      			Max = Convert.ToInt32(QtMax);
+      			int Max = Convert.ToInt32(QtMax);
       			bool wok = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -2047,9 +1986,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
@@ -2067,8 +2006,7 @@ class EnrFich
      					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
 							foreach (string l2 in m7)
 		  		  			{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 	  							if (l4[0] == uid.ToString())
 	  								{
 	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
@@ -2086,13 +2024,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
@@ -2131,9 +2068,7 @@ class EnrFich
 			try
 				{
       			List<string> m7 = new List<string>();
-      			m7.Clear();
-      			int Max = 100;
-      			Max = Convert.ToInt32(QtMax);
+      			int Max = Convert.ToInt32(QtMax);
       			bool wok = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
@@ -2181,9 +2116,9 @@ class EnrFich
 				 			{
 				 			using (StreamReader sr = new StreamReader(Cchemin + "M4.dat"))
 								{
-				    			String line = "";
+				    			String line;
 								// Skips the first line of M4.dat before reading the UID entries.
-								line = sr.ReadLine();
+								sr.ReadLine();
 								while ((line = sr.ReadLine()) != null)
 									{
                      				string RetValue = DecryptString (line);
@@ -2204,8 +2139,7 @@ class EnrFich
 
 							foreach (string l2 in m7)
 								{
-								string	l3 = l2;
-								string[] l4 = l3.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
 
 	  							if (l4[0] == uid.ToString())
 	  								{
@@ -2224,13 +2158,12 @@ class EnrFich
           								L1 = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2 through J2.
+       							// Must run before RemoveAttachments, which changes m2.
        							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
 
-     							IMail J2 = m2;
 
-   								J2.RemoveAttachments();
-           		 				string L2 = J2.RenderEml();
+   								m2.RemoveAttachments();
+           		 				string L2 = m2.RenderEml();
 
      							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
      							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
