@@ -112,13 +112,13 @@ class EnrFich
 			try
 				{
       			// Every exit path below writes "0" back to the slot's flag.
-      			List<string> m7 = new List<string>();
+      			List<string> uidNoms = new List<string>();
       			// A QtMax that is not a whole number makes Convert.ToInt32 throw, and the
       			// outer catch then frees the slot.
       			int Max = Convert.ToInt32(QtMax);
       			// Becomes true only when a selectable folder with exactly the requested name is
       			// found.
-      			bool wok = false;
+      			bool trouve = false;
 
 				Imap imap = new Imap();
       			// The handler accepts a server certificate only when the platform reports no SSL
@@ -169,14 +169,14 @@ class EnrFich
 								// IMAP EXAMINE opens the folder read-only, so fetching messages
 								// below does not change their flags on the server.
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
 
 					// If no folder matched, nothing is written, and the connection is closed
 					// normally below.
-					if (wok == true)
+					if (trouve == true)
 						{
 						// M4.dat is a list of encrypted lines that links server UIDs to local file
 						// names. If the file is missing, nothing is saved, because no UID can
@@ -197,8 +197,8 @@ class EnrFich
                      				// which has no second field; the indexing then throws and ends
                      				// the whole job through the outer catch.
                      				string RetValue = DecryptString (line);
-                     				string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+                     				string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 								}
 				 			}
@@ -216,52 +216,52 @@ class EnrFich
       						// Every message in the window is downloaded and parsed before the list
       						// is checked, including messages that have no entry in M4.dat.
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
 
 							// A UID listed more than once is handled once per matching entry, each
 							// with its own file name.
-							foreach (string l2 in m7)
+							foreach (string uidNom in uidNoms)
 								{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
 
-	  							if (l4[0] == uid.ToString())
+	  							if (mot[0] == uid.ToString())
 	  								{
 	         						// A message is saved once: .emlc is the last of the three
 	         						// files written below, so its presence means all are there.
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
          								// The attachment list has the form count, then one '^' and
          								// one name per attachment. Example: "2^a.pdf^b.jpg". A
          								// message with no attachments gives "0^".
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
        							// The attachment list is built and saved before RemoveAttachments
        							// runs on the same message object, since removing them first would
        							// leave nothing to list.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
    								// With the attachments removed, the rendered .emlc is the lighter
    								// copy of the message.
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
      							// The .eml file is encrypted from the raw downloaded text, so it
      							// keeps the attachments even though the parsed object was stripped
      							// above. Base64 output is plain ASCII, so code page 1252 writes
      							// the same bytes as ASCII would.
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -272,7 +272,7 @@ class EnrFich
        				// Normal end of the job: the connection is closed and the slot becomes free
        				// again.
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS01 = "0";
 		 			}
              	catch
@@ -298,9 +298,9 @@ class EnrFich
 			{
 			try
 				{
-      		List<string> m7 = new List<string>();
+      		List<string> uidNoms = new List<string>();
       		int Max = Convert.ToInt32(QtMax);
-      		bool wok = false;
+      		bool trouve = false;
 				Imap imap = new Imap();
       		imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       		imap.IDInformation.Contact = "infos@vendor.example";
@@ -333,11 +333,11 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -350,8 +350,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
-	                     				string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+	                     				string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 								}
 				 			}
@@ -362,43 +362,43 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
-							foreach (string l2 in m7)
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
+							foreach (string uidNom in uidNoms)
 								{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
-	  							if (l4[0] == uid.ToString())
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
        							// The attachment list is saved before RemoveAttachments strips the
        							// shared message object.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
      							// The full copy comes from the raw eml text, so it keeps the
      							// attachments.
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
       							}
 	      						}
       						}
       					}
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS02 = "0";
 		 			}
              	catch
@@ -422,9 +422,9 @@ class EnrFich
 			{
 			try
 				{
-      		List<string> m7 = new List<string>();
+      		List<string> uidNoms = new List<string>();
       		int Max = Convert.ToInt32(QtMax);
-      		bool wok = false;
+      		bool trouve = false;
 				Imap imap = new Imap();
       		imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       		imap.IDInformation.Contact = "infos@vendor.example";
@@ -458,11 +458,11 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -474,8 +474,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
 		   		   	 			string RetValue = DecryptString (line);
-		   		  	 			string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+		   		  	 			string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 				    			}
 				 			}
@@ -485,36 +485,36 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
-							foreach (string l2 in m7)
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
+							foreach (string uidNom in uidNoms)
 		  		  			{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
-	  							if (l4[0] == uid.ToString())
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -522,7 +522,7 @@ class EnrFich
       						}
       					}
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS03 = "0";
 		 			}
              	catch
@@ -547,9 +547,9 @@ class EnrFich
 			{
 			try
 				{
-      		List<string> m7 = new List<string>();
+      		List<string> uidNoms = new List<string>();
       		int Max = Convert.ToInt32(QtMax);
-      		bool wok = false;
+      		bool trouve = false;
 				Imap imap = new Imap();
       		imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       		imap.IDInformation.Contact = "infos@vendor.example";
@@ -582,11 +582,11 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -598,8 +598,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
 		   		   	 			string RetValue = DecryptString (line);
-		   		  	 			string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+		   		  	 			string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 				    			}
 				 			}
@@ -609,36 +609,36 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
-							foreach (string l2 in m7)
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
+							foreach (string uidNom in uidNoms)
 		  		  			{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
-	  							if (l4[0] == uid.ToString())
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -646,7 +646,7 @@ class EnrFich
       						}
       			     	}
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS04 = "0";
 		 			}
              	catch
@@ -670,9 +670,9 @@ class EnrFich
 			{
 			try
 				{
-      			List<string> m7 = new List<string>();
+      			List<string> uidNoms = new List<string>();
       			int Max = Convert.ToInt32(QtMax);
-      			bool wok = false;
+      			bool trouve = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       			imap.IDInformation.Contact = "infos@vendor.example";
@@ -705,11 +705,11 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -722,8 +722,8 @@ class EnrFich
 									{
 
 		   		   	 			string RetValue = DecryptString (line);
-		   		  	 			string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+		   		  	 			string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 
 									}
 
@@ -737,38 +737,38 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
 
-							foreach (string l2 in m7)
+							foreach (string uidNom in uidNoms)
 		  		  			{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
 
-	  							if (l4[0] == uid.ToString())
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -777,7 +777,7 @@ class EnrFich
       					}
 
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS05 = "0";
 		 			}
              	catch
@@ -802,9 +802,9 @@ class EnrFich
 			{
 			try
 				{
-      			List<string> m7 = new List<string>();
+      			List<string> uidNoms = new List<string>();
       			int Max = Convert.ToInt32(QtMax);
-      			bool wok = false;
+      			bool trouve = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       			imap.IDInformation.Contact = "infos@vendor.example";
@@ -839,12 +839,12 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
 
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -856,8 +856,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
-	                     				string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+	                     				string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 				    			}
 				 			}
@@ -869,38 +869,38 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
 
-							foreach (string l2 in m7)
+							foreach (string uidNom in uidNoms)
 		  		  			{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
 
-	  							if (l4[0] == uid.ToString())
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -909,7 +909,7 @@ class EnrFich
       					}
 
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS06 = "0";
 		 			}
              	catch
@@ -934,9 +934,9 @@ class EnrFich
 			{
 			try
 				{
-      			List<string> m7 = new List<string>();
+      			List<string> uidNoms = new List<string>();
       			int Max = Convert.ToInt32(QtMax);
-      			bool wok = false;
+      			bool trouve = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       			imap.IDInformation.Contact = "infos@vendor.example";
@@ -969,11 +969,11 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -985,8 +985,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
-	                     				string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+	                     				string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 				    			}
 				 			}
@@ -996,36 +996,36 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
-							foreach (string l2 in m7)
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
+							foreach (string uidNom in uidNoms)
 		  		  			{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
-	  							if (l4[0] == uid.ToString())
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -1034,7 +1034,7 @@ class EnrFich
       					}
 
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS07 = "0";
 		 			}
              	catch
@@ -1059,9 +1059,9 @@ class EnrFich
 			{
 			try
 				{
-      			List<string> m7 = new List<string>();
+      			List<string> uidNoms = new List<string>();
       			int Max = Convert.ToInt32(QtMax);
-      			bool wok = false;
+      			bool trouve = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       			imap.IDInformation.Contact = "infos@vendor.example";
@@ -1094,11 +1094,11 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -1110,8 +1110,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
-	                     				string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+	                     				string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 				    			}
 				 			}
@@ -1121,36 +1121,36 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
-							foreach (string l2 in m7)
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
+							foreach (string uidNom in uidNoms)
 		  		  			{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
-	  							if (l4[0] == uid.ToString())
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -1159,7 +1159,7 @@ class EnrFich
       					}
 
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS08 = "0";
 		 			}
              	catch
@@ -1184,9 +1184,9 @@ class EnrFich
 			{
 			try
 				{
-      			List<string> m7 = new List<string>();
+      			List<string> uidNoms = new List<string>();
       			int Max = Convert.ToInt32(QtMax);
-      			bool wok = false;
+      			bool trouve = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       			imap.IDInformation.Contact = "infos@vendor.example";
@@ -1219,11 +1219,11 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -1235,8 +1235,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
-	                     				string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+	                     				string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 				    			}
 				 			}
@@ -1246,36 +1246,36 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
-							foreach (string l2 in m7)
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
+							foreach (string uidNom in uidNoms)
 		  		  			{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
-	  							if (l4[0] == uid.ToString())
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -1284,7 +1284,7 @@ class EnrFich
       					}
 
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS09 = "0";
 		 			}
              	catch
@@ -1309,9 +1309,9 @@ class EnrFich
 			{
 			try
 				{
-      			List<string> m7 = new List<string>();
+      			List<string> uidNoms = new List<string>();
       			int Max = Convert.ToInt32(QtMax);
-      			bool wok = false;
+      			bool trouve = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       			imap.IDInformation.Contact = "infos@vendor.example";
@@ -1344,11 +1344,11 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -1360,8 +1360,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
-	                     				string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+	                     				string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 				    			}
 				 			}
@@ -1371,36 +1371,36 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
-							foreach (string l2 in m7)
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
+							foreach (string uidNom in uidNoms)
 		  		  			{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
-	  							if (l4[0] == uid.ToString())
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -1409,7 +1409,7 @@ class EnrFich
       					}
 
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS10 = "0";
 		 			}
              	catch
@@ -1434,9 +1434,9 @@ class EnrFich
 			{
 			try
 				{
-      			List<string> m7 = new List<string>();
+      			List<string> uidNoms = new List<string>();
       			int Max = Convert.ToInt32(QtMax);
-      			bool wok = false;
+      			bool trouve = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       			imap.IDInformation.Contact = "infos@vendor.example";
@@ -1469,11 +1469,11 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -1485,8 +1485,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
-	                     				string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+	                     				string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 				    			}
 				 			}
@@ -1496,36 +1496,36 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
-							foreach (string l2 in m7)
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
+							foreach (string uidNom in uidNoms)
 		  		  			{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
-	  							if (l4[0] == uid.ToString())
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -1534,7 +1534,7 @@ class EnrFich
       					}
 
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS11 = "0";
 		 			}
              	catch
@@ -1559,9 +1559,9 @@ class EnrFich
 			{
 			try
 				{
-      			List<string> m7 = new List<string>();
+      			List<string> uidNoms = new List<string>();
       			int Max = Convert.ToInt32(QtMax);
-      			bool wok = false;
+      			bool trouve = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       			imap.IDInformation.Contact = "infos@vendor.example";
@@ -1594,11 +1594,11 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -1610,8 +1610,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
-	                     				string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+	                     				string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 				    			}
 				 			}
@@ -1621,36 +1621,36 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
-							foreach (string l2 in m7)
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
+							foreach (string uidNom in uidNoms)
 		  		  			{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
-	  							if (l4[0] == uid.ToString())
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -1659,7 +1659,7 @@ class EnrFich
       					}
 
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS12 = "0";
 		 			}
              	catch
@@ -1684,9 +1684,9 @@ class EnrFich
 			{
 			try
 				{
-      			List<string> m7 = new List<string>();
+      			List<string> uidNoms = new List<string>();
       			int Max = Convert.ToInt32(QtMax);
-      			bool wok = false;
+      			bool trouve = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       			imap.IDInformation.Contact = "infos@vendor.example";
@@ -1721,12 +1721,12 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
 
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -1738,8 +1738,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
-	                     				string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+	                     				string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 				    			}
 				 			}
@@ -1751,38 +1751,38 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
 
-							foreach (string l2 in m7)
+							foreach (string uidNom in uidNoms)
 		  		  			{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
 
-	  							if (l4[0] == uid.ToString())
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -1791,7 +1791,7 @@ class EnrFich
       					}
 
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS13 = "0";
 		 			}
              	catch
@@ -1816,9 +1816,9 @@ class EnrFich
 			{
 			try
 				{
-      			List<string> m7 = new List<string>();
+      			List<string> uidNoms = new List<string>();
       			int Max = Convert.ToInt32(QtMax);
-      			bool wok = false;
+      			bool trouve = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       			imap.IDInformation.Contact = "infos@vendor.example";
@@ -1851,11 +1851,11 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -1867,8 +1867,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
-	                     				string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+	                     				string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 				    			}
 				 			}
@@ -1878,36 +1878,36 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
-							foreach (string l2 in m7)
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
+							foreach (string uidNom in uidNoms)
 		  		  			{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
-	  							if (l4[0] == uid.ToString())
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -1916,7 +1916,7 @@ class EnrFich
       					}
 
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS14 = "0";
 		 			}
              	catch
@@ -1941,9 +1941,9 @@ class EnrFich
 			{
 			try
 				{
-      			List<string> m7 = new List<string>();
+      			List<string> uidNoms = new List<string>();
       			int Max = Convert.ToInt32(QtMax);
-      			bool wok = false;
+      			bool trouve = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       			imap.IDInformation.Contact = "infos@vendor.example";
@@ -1976,11 +1976,11 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
-				if (wok == true)
+				if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -1992,8 +1992,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
 	                     				string RetValue = DecryptString (line);
-	                     				string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+	                     				string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 				    			}
 				 			}
@@ -2003,36 +2003,36 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
-							foreach (string l2 in m7)
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
+							foreach (string uidNom in uidNoms)
 		  		  			{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
-	  							if (l4[0] == uid.ToString())
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -2041,7 +2041,7 @@ class EnrFich
       					}
 
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
       				Memo.LOADDOS15 = "0";
 		 			}
              	catch
@@ -2067,9 +2067,9 @@ class EnrFich
 			{
 			try
 				{
-      			List<string> m7 = new List<string>();
+      			List<string> uidNoms = new List<string>();
       			int Max = Convert.ToInt32(QtMax);
-      			bool wok = false;
+      			bool trouve = false;
 				Imap imap = new Imap();
       			imap.ServerCertificateValidate += imap_ServerCertificateValidate;
       			imap.IDInformation.Contact = "infos@vendor.example";
@@ -2105,12 +2105,12 @@ class EnrFich
 							if (Cselect == folder.Name) 
 								{
 								imap.Examine (folder);
-								wok = true;  
+								trouve = true;  
 								}
 							}
 						}
 
-					if (wok == true)
+					if (trouve == true)
 						{
 						if (File.Exists(Cchemin + "M4.dat")) 
 				 			{
@@ -2122,8 +2122,8 @@ class EnrFich
 								while ((line = sr.ReadLine()) != null)
 									{
                      				string RetValue = DecryptString (line);
-                     				string[] Retour111 = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
-									m7.Add(Retour111[1] + "^" + Retour111[0]);
+                     				string[] mot = RetValue.Split(new string[] {"^"}, StringSplitOptions.None);
+									uidNoms.Add(mot[1] + "^" + mot[0]);
 									}
 								}
 				 			}
@@ -2135,38 +2135,38 @@ class EnrFich
       					foreach (long uid in uids.Reverse<long>().Take(Max))
 							{
       						string eml = imap.GetMessageByUID (uid);  
-     					 	IMail m2 = new MailBuilder().CreateFromEml (eml);
+     					 	IMail mail = new MailBuilder().CreateFromEml (eml);
 
-							foreach (string l2 in m7)
+							foreach (string uidNom in uidNoms)
 								{
-								string[] l4 = l2.Split(new string[] { "^" }, StringSplitOptions.None);
+								string[] mot = uidNom.Split(new string[] { "^" }, StringSplitOptions.None);
 
-	  							if (l4[0] == uid.ToString())
+	  							if (mot[0] == uid.ToString())
 	  								{
-	         						if (!File.Exists(Cchemin + l4[1] + ".emlc"))
+	         						if (!File.Exists(Cchemin + mot[1] + ".emlc"))
 	         							{
-         								string L1 = m2.Attachments.Count.ToString();
-         								if (m2.Attachments.Count > 0)
+         								string pieces = mail.Attachments.Count.ToString();
+         								if (mail.Attachments.Count > 0)
            									{
-           									foreach (MimeData k2 in m2.Attachments)
+           									foreach (MimeData piece in mail.Attachments)
              									{
-              									L1 = L1 + "^" + k2.SafeFileName;
+              									pieces = pieces + "^" + piece.SafeFileName;
              									}
           									}
 	  								else
           								{
-          								L1 = "0^";
+          								pieces = "0^";
 	      								}
 							 
-       							// Must run before RemoveAttachments, which changes m2.
-       							File.WriteAllText(Cchemin +l4[1] +".emla",EncryptString(L1),Encoding.GetEncoding(1252));
+       							// Must run before RemoveAttachments, which changes mail.
+       							File.WriteAllText(Cchemin +mot[1] +".emla",EncryptString(pieces),Encoding.GetEncoding(1252));
 
 
-   								m2.RemoveAttachments();
-           		 				string L2 = m2.RenderEml();
+   								mail.RemoveAttachments();
+           		 				string emlc = mail.RenderEml();
 
-     							File.WriteAllText(Cchemin + l4[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
-     							File.WriteAllText(Cchemin + l4[1] + ".emlc",EncryptString(L2),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".eml",EncryptString(eml),Encoding.GetEncoding(1252));
+     							File.WriteAllText(Cchemin + mot[1] + ".emlc",EncryptString(emlc),Encoding.GetEncoding(1252));
 	 							}
 
       							}
@@ -2175,7 +2175,7 @@ class EnrFich
       					}
 
        				imap.Close ();
-      				m7.Clear();
+      				uidNoms.Clear();
 		 			}
              	catch
 		 			{
