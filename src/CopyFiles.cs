@@ -116,7 +116,6 @@ namespace ValdeZo
                         // Every exit path below puts the slot's flag back to "0": the early
                         // returns, normal completion and the outer catch.
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -241,7 +240,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -322,7 +320,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -400,7 +397,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -478,7 +474,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -556,7 +551,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -634,7 +628,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -712,7 +705,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -790,7 +782,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -868,7 +859,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -946,7 +936,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -1024,7 +1013,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -1102,7 +1090,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -1180,7 +1167,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -1259,7 +1245,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
@@ -1339,7 +1324,6 @@ namespace ValdeZo
                     try
                     {
                         List<Int64> Deleted = new List<Int64>();
-                        Deleted.Clear();
                         string[] strDeleted;
                         string strFolder;
                         string dlFolder;
