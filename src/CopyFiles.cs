@@ -115,8 +115,8 @@ namespace ValdeZo
                     {
                         // Every exit path below puts the slot's flag back to "0": the early
                         // returns, normal completion and the outer catch.
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
@@ -125,16 +125,16 @@ namespace ValdeZo
                         // "12*57*" the parts are "12", "57" and "", so ItemMax is 3 and UIDs 12
                         // and 57 are queued. A list without the trailing '*' loses its last UID:
                         // "12*57" moves only 12.
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
                         // An empty LISTE splits into a single element, so ItemMax is 1. The worker
                         // frees its slot and stops before any connection is opened.
-                        if (ItemMax < 2) { Memo.COPIER01 = "0"; Deleted.Clear(); return; }
+                        if (ItemMax < 2) { Memo.COPIER01 = "0"; ToMove.Clear(); return; }
                         // Every UID is parsed before any connection is opened. One empty or
                         // non-numeric entry, as in "*" alone or "12**", throws FormatException
                         // here. The outer catch then frees the slot and no message is moved at
                         // all.
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -170,7 +170,7 @@ namespace ValdeZo
                         catch (Exception)
                         {
                             Memo.COPIER01 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -196,14 +196,14 @@ namespace ValdeZo
                         }
                         // If either folder is missing, the worker ends before any move, with the
                         // slot freed and nothing logged.
-                        if (strFolder == "") { Memo.COPIER01 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER01 = "0"; Deleted.Clear(); return; }
+                        if (strFolder == "") { Memo.COPIER01 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER01 = "0"; ToMove.Clear(); return; }
                         // UIDs are resolved against the source folder selected in the loop above,
                         // so the move has to come after Select. Each UID is a separate server
                         // call. If one throws, the messages moved before it stay moved and the
                         // rest stay put. The outer catch then skips the two ENRMAILS hand-offs
                         // below.
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         // Both folders are handed to ENRMAILS as account^path^UUID records, source
@@ -213,7 +213,7 @@ namespace ValdeZo
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER01 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -239,15 +239,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER02 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER02 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -275,7 +275,7 @@ namespace ValdeZo
                             // throw before this try.
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER02 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -289,16 +289,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER02 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER02 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER02 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER02 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER02 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -319,15 +319,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER03 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER03 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -352,7 +352,7 @@ namespace ValdeZo
                         {
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER03 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -366,16 +366,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER03 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER03 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER03 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER03 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER03 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -396,15 +396,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER04 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER04 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -429,7 +429,7 @@ namespace ValdeZo
                         {
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER04 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -443,16 +443,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER04 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER04 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER04 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER04 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER04 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -473,15 +473,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER05 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER05 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -506,7 +506,7 @@ namespace ValdeZo
                         {
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER05 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -520,16 +520,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER05 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER05 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER05 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER05 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER05 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -550,15 +550,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER06 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER06 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -583,7 +583,7 @@ namespace ValdeZo
                         {
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER06 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -597,16 +597,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER06 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER06 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER06 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER06 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER06 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -627,15 +627,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER07 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER07 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -660,7 +660,7 @@ namespace ValdeZo
                         {
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER07 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -674,16 +674,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER07 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER07 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER07 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER07 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER07 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -704,15 +704,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER08 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER08 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -737,7 +737,7 @@ namespace ValdeZo
                         {
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER08 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -751,16 +751,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER08 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER08 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER08 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER08 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER08 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -781,15 +781,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER09 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER09 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -814,7 +814,7 @@ namespace ValdeZo
                         {
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER09 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -828,16 +828,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER09 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER09 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER09 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER09 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER09 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -858,15 +858,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER10 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER10 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -891,7 +891,7 @@ namespace ValdeZo
                         {
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER10 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -905,16 +905,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER10 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER10 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER10 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER10 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER10 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -935,15 +935,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER11 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER11 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -968,7 +968,7 @@ namespace ValdeZo
                         {
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER11 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -982,16 +982,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER11 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER11 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER11 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER11 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER11 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -1012,15 +1012,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER12 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER12 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -1045,7 +1045,7 @@ namespace ValdeZo
                         {
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER12 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -1059,16 +1059,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER12 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER12 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER12 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER12 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER12 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -1089,15 +1089,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER13 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER13 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -1122,7 +1122,7 @@ namespace ValdeZo
                         {
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER13 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -1136,16 +1136,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER13 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER13 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER13 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER13 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER13 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -1166,15 +1166,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER14 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER14 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -1199,7 +1199,7 @@ namespace ValdeZo
                         {
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER14 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -1213,16 +1213,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER14 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER14 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER14 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER14 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER14 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -1244,15 +1244,15 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
-                        if (ItemMax < 2) { Memo.COPIER15 = "0"; Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
+                        if (ItemMax < 2) { Memo.COPIER15 = "0"; ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -1277,7 +1277,7 @@ namespace ValdeZo
                         {
                             Wlog.WLOG = "Err connect Deplacement: " + ex;
                             Memo.COPIER15 = "0";
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -1291,16 +1291,16 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Memo.COPIER15 = "0"; Deleted.Clear(); return; }
-                        if (dlFolder == "") { Memo.COPIER15 = "0"; Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { Memo.COPIER15 = "0"; ToMove.Clear(); return; }
+                        if (dlFolder == "") { Memo.COPIER15 = "0"; ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
                         Memo.COPIER15 = "0";
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
@@ -1323,17 +1323,17 @@ namespace ValdeZo
                 {
                     try
                     {
-                        List<Int64> Deleted = new List<Int64>();
-                        string[] strDeleted;
+                        List<Int64> ToMove = new List<Int64>();
+                        string[] strToMove;
                         string strFolder;
                         string dlFolder;
 
-                        strDeleted = LISTE.Split('*');
-                        int ItemMax = strDeleted.Length;
+                        strToMove = LISTE.Split('*');
+                        int ItemMax = strToMove.Length;
                         // Same '*'-terminated list rule as the slot workers. There is no flag to
                         // reset on the way out.
-                        if (ItemMax < 2) { Deleted.Clear(); return; }
-                        for (int i = 0; i < ItemMax - 1; i++) { Deleted.Add(Convert.ToInt64(strDeleted[i])); }
+                        if (ItemMax < 2) { ToMove.Clear(); return; }
+                        for (int i = 0; i < ItemMax - 1; i++) { ToMove.Add(Convert.ToInt64(strToMove[i])); }
 
                         strFolder = "";
                         dlFolder = "";
@@ -1358,7 +1358,7 @@ namespace ValdeZo
                         }
                         catch (Exception)
                         {
-                            Deleted.Clear();
+                            ToMove.Clear();
                             return;
                         }
 
@@ -1372,15 +1372,15 @@ namespace ValdeZo
                             }
                             if (folder.Name == PathA) { dlFolder = folder.Name; }
                         }
-                        if (strFolder == "") { Deleted.Clear(); return; }
-                        if (dlFolder == "") { Deleted.Clear(); return; }
-                        foreach (Int64 UID in Deleted) { imap.MoveByUID(UID, dlFolder); }
+                        if (strFolder == "") { ToMove.Clear(); return; }
+                        if (dlFolder == "") { ToMove.Clear(); return; }
+                        foreach (Int64 UID in ToMove) { imap.MoveByUID(UID, dlFolder); }
                         imap.Close();
 
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathDE + "^" + UUIDde;
                         ENRMAILS.ENREMAIL = COMPTE + "^" + PathA + "^" + UUIDa;
 
-                        Deleted.Clear();
+                        ToMove.Clear();
                     }
                     catch
                     {
