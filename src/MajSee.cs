@@ -140,8 +140,8 @@ namespace ValdeZo
                     try
                     {
                         bool Gmail = false;
-                        string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
-                        if (eses[1].ToLower() == "gmail.com")
+                        string[] adresse = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
+                        if (adresse[1].ToLower() == "gmail.com")
                             Gmail = true;
                         Imap imap = new Imap();
                         // The connection is accepted only when the certificate raises no policy
@@ -202,7 +202,7 @@ namespace ValdeZo
                         }
 
                         // This list collects the UIDs passed to MarkMessageSeenByUID.
-                        List<long> test = new List<long>();
+                        List<long> SeenUIDs = new List<long>();
                         // Only unseen messages are fetched and compared. If the message is already
                         // read, or no longer exists, no flag is sent to the server, but the local
                         // index is still rewritten with "S".
@@ -221,8 +221,8 @@ namespace ValdeZo
                                     {
                                         // IMAP UIDs are 32-bit unsigned values, so narrowing the
                                         // UID to UInt32 keeps it whole.
-                                        test.Add(Convert.ToUInt32(info.UID));
-                                        imap.MarkMessageSeenByUID(test);
+                                        SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                        imap.MarkMessageSeenByUID(SeenUIDs);
                                     }
                                     catch
                                     {
@@ -237,8 +237,8 @@ namespace ValdeZo
                                 {
                                     try
                                     {
-                                        test.Add(Convert.ToUInt32(info.UID));
-                                        imap.MarkMessageSeenByUID(test);
+                                        SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                        imap.MarkMessageSeenByUID(SeenUIDs);
                                     }
                                     catch
                                     {
@@ -376,8 +376,8 @@ namespace ValdeZo
                     try
                     {
                         bool Gmail = false;
-                        string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
-                        if (eses[1].ToLower() == "gmail.com")
+                        string[] adresse = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
+                        if (adresse[1].ToLower() == "gmail.com")
                             Gmail = true;
                         Imap imap = new Imap();
                         imap.ServerCertificateValidate += new ServerCertificateValidateEventHandler(imap_ServerCertificateValidate);
@@ -418,7 +418,7 @@ namespace ValdeZo
                             imap.Select(Ledossier);
                         }
 
-                        List<long> test = new List<long>();
+                        List<long> SeenUIDs = new List<long>();
                         List<long> UnseenUIDs = imap.Search(Flag.Unseen);
                         List<MessageInfo> messagesToProcess = imap.GetMessageInfoByUID(UnseenUIDs);
                         foreach (MessageInfo info in messagesToProcess)
@@ -429,8 +429,8 @@ namespace ValdeZo
                                 {
                                     try
                                     {
-                                        test.Add(Convert.ToUInt32(info.UID));
-                                        imap.MarkMessageSeenByUID(test);
+                                        SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                        imap.MarkMessageSeenByUID(SeenUIDs);
                                     }
                                     catch
                                     {
@@ -443,8 +443,8 @@ namespace ValdeZo
                                 {
                                     try
                                     {
-                                        test.Add(Convert.ToUInt32(info.UID));
-                                        imap.MarkMessageSeenByUID(test);
+                                        SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                        imap.MarkMessageSeenByUID(SeenUIDs);
                                     }
                                     catch
                                     {
@@ -538,8 +538,8 @@ namespace ValdeZo
                 try
                 {
                     bool Gmail = false;
-                    string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
-                    if (eses[1].ToLower() == "gmail.com")
+                    string[] adresse = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
+                    if (adresse[1].ToLower() == "gmail.com")
                         Gmail = true;
                     Imap imap = new Imap();
                     imap.ServerCertificateValidate += new ServerCertificateValidateEventHandler(imap_ServerCertificateValidate);
@@ -579,7 +579,7 @@ namespace ValdeZo
                         UUIDD = Convert.ToInt64(UUID);
                         imap.Select(Ledossier);
                     }
-                    List<long> test = new List<long>();
+                    List<long> SeenUIDs = new List<long>();
                     List<long> UnseenUIDs = imap.Search(Flag.Unseen);
                     List<MessageInfo> messagesToProcess = imap.GetMessageInfoByUID(UnseenUIDs);
                     foreach (MessageInfo info in messagesToProcess)
@@ -590,8 +590,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -604,8 +604,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -696,8 +696,8 @@ namespace ValdeZo
             try
             {
                     bool Gmail = false;
-                    string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
-                    if (eses[1].ToLower() == "gmail.com")
+                    string[] adresse = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
+                    if (adresse[1].ToLower() == "gmail.com")
                         Gmail = true;
                     Imap imap = new Imap();
                     imap.ServerCertificateValidate += new ServerCertificateValidateEventHandler(imap_ServerCertificateValidate);
@@ -737,7 +737,7 @@ namespace ValdeZo
                         UUIDD = Convert.ToInt64(UUID);
                         imap.Select(Ledossier);
                     }
-                    List<long> test = new List<long>();
+                    List<long> SeenUIDs = new List<long>();
                     List<long> UnseenUIDs = imap.Search(Flag.Unseen);
                     List<MessageInfo> messagesToProcess = imap.GetMessageInfoByUID(UnseenUIDs);
                     foreach (MessageInfo info in messagesToProcess)
@@ -748,8 +748,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -762,8 +762,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -854,8 +854,8 @@ namespace ValdeZo
                 try
                 {
                     bool Gmail = false;
-                    string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
-                    if (eses[1].ToLower() == "gmail.com")
+                    string[] adresse = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
+                    if (adresse[1].ToLower() == "gmail.com")
                         Gmail = true;
                     Imap imap = new Imap();
                     imap.ServerCertificateValidate += new ServerCertificateValidateEventHandler(imap_ServerCertificateValidate);
@@ -895,7 +895,7 @@ namespace ValdeZo
                         UUIDD = Convert.ToInt64(UUID);
                         imap.Select(Ledossier);
                     }
-                    List<long> test = new List<long>();
+                    List<long> SeenUIDs = new List<long>();
                     List<long> UnseenUIDs = imap.Search(Flag.Unseen);
                     List<MessageInfo> messagesToProcess = imap.GetMessageInfoByUID(UnseenUIDs);
                     foreach (MessageInfo info in messagesToProcess)
@@ -906,8 +906,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -920,8 +920,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -1012,8 +1012,8 @@ namespace ValdeZo
                 try
                 {
                     bool Gmail = false;
-                    string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
-                    if (eses[1].ToLower() == "gmail.com")
+                    string[] adresse = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
+                    if (adresse[1].ToLower() == "gmail.com")
                         Gmail = true;
                     Imap imap = new Imap();
                     imap.ServerCertificateValidate += new ServerCertificateValidateEventHandler(imap_ServerCertificateValidate);
@@ -1053,7 +1053,7 @@ namespace ValdeZo
                         UUIDD = Convert.ToInt64(UUID);
                         imap.Select(Ledossier);
                     }
-                    List<long> test = new List<long>();
+                    List<long> SeenUIDs = new List<long>();
                     List<long> UnseenUIDs = imap.Search(Flag.Unseen);
                     List<MessageInfo> messagesToProcess = imap.GetMessageInfoByUID(UnseenUIDs);
                     foreach (MessageInfo info in messagesToProcess)
@@ -1064,8 +1064,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -1078,8 +1078,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -1170,8 +1170,8 @@ namespace ValdeZo
                 try
                 {
                     bool Gmail = false;
-                    string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
-                    if (eses[1].ToLower() == "gmail.com")
+                    string[] adresse = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
+                    if (adresse[1].ToLower() == "gmail.com")
                         Gmail = true;
                     Imap imap = new Imap();
                     imap.ServerCertificateValidate += new ServerCertificateValidateEventHandler(imap_ServerCertificateValidate);
@@ -1211,7 +1211,7 @@ namespace ValdeZo
                         UUIDD = Convert.ToInt64(UUID);
                         imap.Select(Ledossier);
                     }
-                    List<long> test = new List<long>();
+                    List<long> SeenUIDs = new List<long>();
                     List<long> UnseenUIDs = imap.Search(Flag.Unseen);
                     List<MessageInfo> messagesToProcess = imap.GetMessageInfoByUID(UnseenUIDs);
                     foreach (MessageInfo info in messagesToProcess)
@@ -1222,8 +1222,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -1236,8 +1236,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -1328,8 +1328,8 @@ namespace ValdeZo
                 try
                 {
                     bool Gmail = false;
-                    string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
-                    if (eses[1].ToLower() == "gmail.com")
+                    string[] adresse = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
+                    if (adresse[1].ToLower() == "gmail.com")
                         Gmail = true;
                     Imap imap = new Imap();
                     imap.ServerCertificateValidate += new ServerCertificateValidateEventHandler(imap_ServerCertificateValidate);
@@ -1369,7 +1369,7 @@ namespace ValdeZo
                         UUIDD = Convert.ToInt64(UUID);
                         imap.Select(Ledossier);
                     }
-                    List<long> test = new List<long>();
+                    List<long> SeenUIDs = new List<long>();
                     List<long> UnseenUIDs = imap.Search(Flag.Unseen);
                     List<MessageInfo> messagesToProcess = imap.GetMessageInfoByUID(UnseenUIDs);
                     foreach (MessageInfo info in messagesToProcess)
@@ -1380,8 +1380,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -1394,8 +1394,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -1486,8 +1486,8 @@ namespace ValdeZo
                 try
                 {
                     bool Gmail = false;
-                    string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
-                    if (eses[1].ToLower() == "gmail.com")
+                    string[] adresse = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
+                    if (adresse[1].ToLower() == "gmail.com")
                         Gmail = true;
                     Imap imap = new Imap();
                     imap.ServerCertificateValidate += new ServerCertificateValidateEventHandler(imap_ServerCertificateValidate);
@@ -1527,7 +1527,7 @@ namespace ValdeZo
                         UUIDD = Convert.ToInt64(UUID);
                         imap.Select(Ledossier);
                     }
-                    List<long> test = new List<long>();
+                    List<long> SeenUIDs = new List<long>();
                     List<long> UnseenUIDs = imap.Search(Flag.Unseen);
                     List<MessageInfo> messagesToProcess = imap.GetMessageInfoByUID(UnseenUIDs);
                     foreach (MessageInfo info in messagesToProcess)
@@ -1538,8 +1538,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -1552,8 +1552,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -1645,8 +1645,8 @@ namespace ValdeZo
                 try
                 {
                     bool Gmail = false;
-                    string[] eses = Ccompte.Split(new string[] { "@"}, StringSplitOptions.None);
-                    if (eses[1].ToLower() == "gmail.com")
+                    string[] adresse = Ccompte.Split(new string[] { "@"}, StringSplitOptions.None);
+                    if (adresse[1].ToLower() == "gmail.com")
                         Gmail = true;
                     Imap imap = new Imap();
                     imap.ServerCertificateValidate += new ServerCertificateValidateEventHandler(imap_ServerCertificateValidate);
@@ -1686,7 +1686,7 @@ namespace ValdeZo
                         UUIDD = Convert.ToInt64(UUID);
                         imap.Select(Ledossier);
                     }
-                    List<long> test = new List<long>();
+                    List<long> SeenUIDs = new List<long>();
                     List<long> UnseenUIDs = imap.Search(Flag.Unseen);
                     List<MessageInfo> messagesToProcess = imap.GetMessageInfoByUID(UnseenUIDs);
                     foreach (MessageInfo info in messagesToProcess)
@@ -1697,8 +1697,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -1711,8 +1711,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -1806,8 +1806,8 @@ namespace ValdeZo
                 // There is no busy flag here, because SelectMaj sends work to this worker only
                 // after every slot flag has been checked.
                 bool Gmail = false;
-                    string[] eses = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
-                    if (eses[1].ToLower() == "gmail.com")
+                    string[] adresse = Ccompte.Split(new string[] { "@"},StringSplitOptions.None);
+                    if (adresse[1].ToLower() == "gmail.com")
                         Gmail = true;
                     Imap imap = new Imap();
                     imap.ServerCertificateValidate += new ServerCertificateValidateEventHandler(imap_ServerCertificateValidate);
@@ -1846,7 +1846,7 @@ namespace ValdeZo
                         UUIDD = Convert.ToInt64(UUID);
                         imap.Select(Ledossier);
                     }
-                    List<long> test = new List<long>();
+                    List<long> SeenUIDs = new List<long>();
                     List<long> UnseenUIDs = imap.Search(Flag.Unseen);
                     List<MessageInfo> messagesToProcess = imap.GetMessageInfoByUID(UnseenUIDs);
                     foreach (MessageInfo info in messagesToProcess)
@@ -1857,8 +1857,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
@@ -1871,8 +1871,8 @@ namespace ValdeZo
                             {
                                 try
                                 {
-                                    test.Add(Convert.ToUInt32(info.UID));
-                                    imap.MarkMessageSeenByUID(test);
+                                    SeenUIDs.Add(Convert.ToUInt32(info.UID));
+                                    imap.MarkMessageSeenByUID(SeenUIDs);
                                 }
                                 catch
                                 {
