@@ -36,22 +36,22 @@ namespace ValdeZo
 
         private void EcritureSign(string Lasignature)
         {
-            string tmpcfgfile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            if (!Directory.Exists(tmpcfgfile + "\\ValdeZo"))
+            string Appdata = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            if (!Directory.Exists(Appdata + "\\ValdeZo"))
             {
-                Directory.CreateDirectory(tmpcfgfile + "\\ValdeZo");
+                Directory.CreateDirectory(Appdata + "\\ValdeZo");
                 // Short pause after the folder is created, before the file is touched.
                 Thread.Sleep(200);
             }
             // An existing file is never overwritten, so a new signature is only saved after S.xml
             // is removed.
-            if (File.Exists(tmpcfgfile + "\\ValdeZo\\S.xml"))
+            if (File.Exists(Appdata + "\\ValdeZo\\S.xml"))
             {
                 return;
             }
             try
             {
-                XmlWriter writer = XmlWriter.Create(tmpcfgfile + "\\ValdeZo\\S.xml");
+                XmlWriter writer = XmlWriter.Create(Appdata + "\\ValdeZo\\S.xml");
                 writer.WriteStartDocument();
                 writer.WriteStartElement("S");
                 // If encryption fails, the marker "Error554" is written instead of ciphertext.
@@ -70,17 +70,17 @@ namespace ValdeZo
 
         private string LectureSign(string Lasignature)
         {
-            string tmpcfgfile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            if (!Directory.Exists(tmpcfgfile + "\\ValdeZo"))
+            string Appdata = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            if (!Directory.Exists(Appdata + "\\ValdeZo"))
             {
-                Directory.CreateDirectory(tmpcfgfile + "\\ValdeZo");
+                Directory.CreateDirectory(Appdata + "\\ValdeZo");
                 Thread.Sleep(200);
             }
             try
             {
-                if (File.Exists(tmpcfgfile + "\\ValdeZo\\S.xml"))
+                if (File.Exists(Appdata + "\\ValdeZo\\S.xml"))
                 {
-                    XmlTextReader reader = new XmlTextReader(tmpcfgfile + "\\ValdeZo\\S.xml");
+                    XmlTextReader reader = new XmlTextReader(Appdata + "\\ValdeZo\\S.xml");
                     // A null resolver stops the reader from fetching external resources referenced
                     // by the file.
                     reader.XmlResolver = null;
