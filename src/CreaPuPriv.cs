@@ -13,9 +13,7 @@ namespace ValdeZo
             get 
             {
                 // The RSA algorithm, from RSACryptoServiceProvider
-                string XMLcles= FaitCles("0");
-
-                return XMLcles;
+                return FaitCles("0");
             }
         }
 
