@@ -87,7 +87,8 @@ namespace ValdeZo
                 Mdp.MD5 = new md5e { MD5 = motdepasse }.MD5;
                 Mdp.MDPexist = true;
                 new CreaCle().CLEF = "";
-                string clef = new CreaCle().CLEF;
+                // S.xml is sealed with the keys read back from C.xml.
+                _ = new CreaCle().CLEF;
                 Mdp.SIGNA = CreaPuPriv.LESCLEF;
                 Mdp.MD5SIGNA = new md5e { MD5 = Mdp.SIGNA }.MD5;
                 new Signature().SIGN = "";
@@ -100,8 +101,9 @@ namespace ValdeZo
             }
             Mdp.MDP = motdepasse;
             Mdp.MDPok = true;
-            string cle = new CreaCle().CLEF;
-            string sign = new Signature().SIGN;
+            // Reading loads C.xml into Mdp.CLEF and VECTEUR, and S.xml into Mdp.SIGNA and MD5SIGNA.
+            _ = new CreaCle().CLEF;
+            _ = new Signature().SIGN;
             Mdp.SIGNOK = new md5e { MD5 = Mdp.SIGNA }.MD5 == Mdp.MD5SIGNA;
             if (!Mdp.SIGNOK)
             {
