@@ -62,7 +62,7 @@ namespace ValdeZo
             else { this.EffPl(tableau[0], tableau[1], tableau[2], tableau[3], tableau[4], tableau[5], tableau[6], tableau[7]); return ""; }
         }
         /// <summary>
-        /// Worker for slot 01. Steps 02 to 10 are identical to this one except for the flag and
+        /// Worker for slot 01. Workers 02 to 10 are identical to this one except for the flag and
         /// thread they use.
         /// </summary>
         private void Eff01(string COMPTE, string PORT, string SSL, string IMAP, string PASS, string PathDE, string UUIDde, string LISTE)
